@@ -32,8 +32,10 @@ namespace BranoMex.Oxygene.PERWAPI.MDB.Tests
             writer.OpenScope(0);
             writer.AddSequencePoint(a, 0, 10, 5, 10, 12);
             writer.BindLocal("ignored", 0, 0x11000001, 0, 0);
+            writer.BindVisLocal("outer", 0, new byte[] { 8 }, 0, 0);
             writer.OpenScope(2);
             writer.AddSequencePoint(a, 2, 11, 9, 11, 30);
+            writer.BindVisLocal("inner", 0, new byte[] { 14 }, 1, 0);
             writer.CloseScope(6);
             writer.AddSequencePoint(a, 6, 12, 5, 12, 8);
             writer.CloseScope(8);
@@ -62,6 +64,8 @@ namespace BranoMex.Oxygene.PERWAPI.MDB.Tests
                 Array.ConvertAll(main.GetLineNumberTable().LineNumbers, l => (l.Offset, l.Row, l.Column)));
             Assert.Equal(new[] { (0, -1, 0, 8), (1, 1, 2, 6) },
                 Array.ConvertAll(main.GetCodeBlocks(), c => (c.Index, c.Parent, c.StartOffset, c.EndOffset)));
+            Assert.Equal(new[] { (0, "outer", 1), (1, "inner", 2) },
+                Array.ConvertAll(main.GetLocals(), l => (l.Index, l.Name, l.BlockIndex)));
             AssertNamespace(main, "a.pas", "Alpha", new[] { "System" });
             Assert.Same(main.CompileUnit, mdb.GetMethodByToken(0x06000002).CompileUnit);
 

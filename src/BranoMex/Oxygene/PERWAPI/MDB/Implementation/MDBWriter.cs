@@ -234,6 +234,11 @@ namespace BranoMex.Oxygene.PERWAPI.MDB.Implementation
                 return;
 
             m_monoWriter.OpenScope(curScope.StartOffset);
+            for (int i = 0; i < curScope.LocalVariables.Count; i++)
+            {
+                SymbolBuilder.LocalVariableEntry curLocal = (SymbolBuilder.LocalVariableEntry)curScope.LocalVariables[i];
+                m_monoWriter.DefineLocalVariable(curLocal.Index, curLocal.Name);
+            }
             for (int i = 0; i < curScope.Entries.Count; i++)
             {
                 SymbolBuilder.SequencePoint curSeqPoints = (SymbolBuilder.SequencePoint)curScope.Entries[i];
