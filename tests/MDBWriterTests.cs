@@ -85,6 +85,26 @@ namespace BranoMex.Oxygene.PERWAPI.MDB.Tests
         }
 
         [Fact]
+        public void FilesMethodUnderFirstSourceFileFoundDepthFirst()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            MDBWriter writer = new MDBWriter();
+            writer.Init(new PEFile(), Path.Combine(dir, "app.pdb"));
+            writer.OpenMethod(0x06000001, new MethodDef(new Namespace("Unit", null), "Main"));
+            writer.OpenScope(0);
+            writer.OpenScope(0);
+            writer.AddSequencePoint(new SourceFile("unit.pas"), 0, 5, 1, 5, 10);
+            writer.CloseScope(2);
+            writer.AddSequencePoint(new SourceFile("body.inc"), 2, 1, 1, 1, 10);
+            writer.CloseScope(4);
+            writer.CloseMethod();
+            writer.WritePDBFile();
+
+            using MonoSymbolFile mdb = MonoSymbolFile.ReadSymbolFile(Path.Combine(dir, "app.mdb"));
+            Assert.Equal("unit.pas", mdb.GetMethodByToken(0x06000001).CompileUnit.SourceFile.FileName);
+        }
+
+        [Fact]
         public void RefusesCallsOutOfOrder()
         {
             MDBWriter writer = new MDBWriter();

@@ -112,6 +112,8 @@ namespace SymbolBuilder
                 else if (curSeqPoints.ChildScope != null)
                 {
                     ResolveSourceFile(curSeqPoints.ChildScope);
+                    if (DefiningSourceFile != null)
+                        break;
                 }
             }
         }
