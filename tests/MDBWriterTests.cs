@@ -54,7 +54,7 @@ namespace BranoMex.Oxygene.PERWAPI.MDB.Tests
             writer.WritePDBFile();
 
             using MonoSymbolFile mdb = MonoSymbolFile.ReadSymbolFile(Path.Combine(dir, "app.mdb"));
-            Assert.Equal(((PeOutputInfo)file).Guid(), mdb.Guid);
+            Assert.Equal(file.Guid(), mdb.Guid);
             Assert.Equal(3, mdb.MethodCount);
             Assert.Null(mdb.GetMethodByToken(0x06000004));
             Assert.Equal(new[] { "a.pas", "b.pas" }, Array.ConvertAll(mdb.Sources, s => s.FileName));

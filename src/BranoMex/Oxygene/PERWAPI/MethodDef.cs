@@ -1,7 +1,7 @@
 namespace BranoMex.Oxygene.PERWAPI
 {
     /// <summary>A method definition of a class</summary>
-    public class MethodDef : MethodNameHolder
+    public class MethodDef
     {
         private Namespace declaringClass;
         private string name;
@@ -21,7 +21,8 @@ namespace BranoMex.Oxygene.PERWAPI
             return declaringClass;
         }
 
-        string MethodNameHolder.Name
+        /// <summary>Gets the name of the method</summary>
+        public string Name
         {
             get
             {

@@ -146,7 +146,7 @@ namespace BranoMex.Oxygene.PERWAPI.MDB.Implementation
             m_curMethod = new SymbolBuilder.MethodSymbol();
             m_curMethod.MethodToken = token;
             m_curMethod.DeclaringNamespace = curMethod.DeclaringClass();
-            m_curMethod.MethodName = ((MethodNameHolder)curMethod).Name;
+            m_curMethod.MethodName = curMethod.Name;
 
             Methods.Add(m_curMethod);
         }
@@ -307,9 +307,8 @@ namespace BranoMex.Oxygene.PERWAPI.MDB.Implementation
                 m_monoWriter.CloseNamespace();
             }
 
-            // The symbol file is stamped with the GUID of the output file, so the PE file must be
-            // an output info object by now.
-            m_monoWriter.WriteSymbolFile(((PeOutputInfo)m_file).Guid());
+            // The symbol file is stamped with the GUID of the output file.
+            m_monoWriter.WriteSymbolFile(m_file.Guid());
         }
     }
 }
